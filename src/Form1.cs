@@ -95,6 +95,11 @@ namespace KmSendConfig
 		/// </summary>
 		private System.ComponentModel.IContainer components;
 
+		public Form1()
+		{
+			InitializeComponent();
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )
