@@ -87,7 +87,9 @@ namespace KmSendConfig
 		private string strFax;
 		public string connectionString;
 		public OleDbConnection conData;
-		private const int MaxFileName = 12;
+		private const int MaxFileName = 2;
+		// The save encrypts and the constructor decrypts the settings with this key.
+		private const string sKey = "<CONFIG_ENCRYPTION_KEY>";
 
 
 		/// <summary>
@@ -98,6 +100,7 @@ namespace KmSendConfig
 		public Form1()
 		{
 			InitializeComponent();
+			ReadConfig();
 		}
 
 		protected override void Dispose( bool disposing )
@@ -1189,9 +1192,6 @@ namespace KmSendConfig
 
 			//检查一下缓存的短信息，询问是否清除
 			CheckMsgCount();
-			// Both the save and the restart below depend on this key to produce the encrypted
-			// values.
-			string sKey = "<CONFIG_ENCRYPTION_KEY>";
 
 			//检查pHandle的值是否正确，如果不正确不能进行这个操作
 			if (cbConnect.Text == "通道一" && pHandle.ToInt32() <= 0)
@@ -1294,6 +1294,59 @@ namespace KmSendConfig
 		}
 
 		/// <summary>
+		/// 读取配置文件中的设置到界面
+		/// </summary>
+		private void ReadConfig()
+		{
+			FileInfo configFile = new FileInfo(TPath.Text);
+			if (!configFile.Exists)
+			{
+				return;
+			}
+			XmlDocument doc = new XmlDocument();
+			doc.XmlResolver = null;
+			doc.Load(configFile.FullName);
+			Kmdes kmdes = new Kmdes();
+			foreach (XmlNode appnode in doc.DocumentElement.GetElementsByTagName("add"))
+			{
+				string value = appnode.Attributes.GetNamedItem("value").Value;
+				switch (appnode.Attributes.GetNamedItem("key").Value)
+				{
+					case "DatabaseServer":
+						DatabaseServer.Text = value;
+						break;
+					case "DatabaseUser":
+						DatabaseUser.Text = kmdes.km_decrypt(value, sKey);
+						break;
+					case "DatabasePsss":
+						DatabasePsss.Text = kmdes.km_decrypt(value, sKey);
+						break;
+					case "DatabaseName":
+						DatabaseName.Text = value;
+						break;
+					case "IntervalMinutes":
+						IntervalMinutes.Text = value;
+						break;
+					case "strUserName":
+						//通道一为"TjlId:username"，通道二只有TjlId
+						string[] names = kmdes.km_decrypt(value, sKey).Split(new char[] { ':' }, 2);
+						TjlId.Text = names[0];
+						tUsername.Text = names.Length > 1 ? names[1] : "";
+						break;
+					case "strPassword":
+						tPassword.Text = kmdes.km_decrypt(value, sKey);
+						break;
+					case "RouteWay":
+						cbConnect.Text = value;
+						break;
+					case "DatabaseType":
+						cbDBtype.Text = value;
+						break;
+				}
+			}
+		}
+
+		/// <summary>
 		/// 修改数据库配置
 		/// </summary>
 		/// <param name="dbServer">新数据源名称</param>
@@ -1360,7 +1413,7 @@ namespace KmSendConfig
 				OleDbConnection conData = new OleDbConnection(conString);
 				if (cbDBtype.Text == "SQL_SERVER")
 				{
-					// The scripts run in order, Sql1.dat through Sql12.dat, one batch each. The
+					// The scripts run in order, Sql1.dat through Sql2.dat, one batch each. The
 					// first script that throws stops the rest.
 					for (int i = 1; i <= MaxFileName; i++)
 					{

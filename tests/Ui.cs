@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using KmSendConfig;
+using Mono.Data.Sqlite;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,6 +40,39 @@ namespace KmSendConfig.Tests
 			return form;
 		}
 
+		/// <summary>Fills the database fields (SQL Server "dbhost", database "sms") and chooses the channel.</summary>
+		public static void FillDatabase(Form1 form, string channel)
+		{
+			Set(form, "cbConnect", channel);
+			Set(form, "cbDBtype", "SQL_SERVER");
+			Set(form, "DatabaseServer", "dbhost");
+			Set(form, "DatabaseName", "sms");
+			Set(form, "DatabaseUser", "sa");
+			Set(form, "DatabasePsss", "dbpw");
+			Set(form, "IntervalMinutes", "5");
+		}
+
+		/// <summary>Saves the database settings once (creating its tables), then starts the program again.</summary>
+		public static Form1 StartSaved(string channel)
+		{
+			using (Form1 form = Start())
+			{
+				FillDatabase(form, channel);
+				Click(form, "but_Config");
+			}
+			return Start();
+		}
+
+		/// <summary>Runs SQL on the database the stand-in keeps for "dbhost" / "sms".</summary>
+		public static object Sql(string sql)
+		{
+			using (SqliteConnection connection = new SqliteConnection("Data Source=dbhost.sms.db"))
+			{
+				connection.Open();
+				return new SqliteCommand(sql, connection).ExecuteScalar();
+			}
+		}
+
 		/// <summary>Clicks the button and answers each message box in turn (OK where no answer is given).</summary>
 		public static List<string> Click(Form1 form, string button, params DialogResult[] answers)
 		{
@@ -54,7 +88,7 @@ namespace KmSendConfig.Tests
 					answered = open;
 					messages.Add(Get<string>(open, "msgbox_text"));
 					DialogResult answer = messages.Count <= answers.Length ? answers[messages.Count - 1] : DialogResult.OK;
-					Call(open, answer + "Click", null, EventArgs.Empty);
+					Call(open, answer == DialogResult.Yes ? "YesClick" : answer == DialogResult.No ? "NoClick" : "OkClick", null, EventArgs.Empty);
 					break;
 				}
 			};
