@@ -4,6 +4,7 @@ namespace KmSendConfig
 	using System.Drawing;
 	using System.Collections;
 	using System.ComponentModel;
+	using System.Configuration;
 	using System.Windows.Forms;
 	using System.Threading;
 	using System.Xml;
@@ -911,7 +912,7 @@ namespace KmSendConfig
 				string strUserName;
 				strUserName = TjlId.Text.ToString() + ":" + tUsername.Text.ToString();
 				JL jl = new JL();
-				int intRet = jl.HTTPLogin("203.0.113.10", 80, strUserName, tPassword.Text.ToString(), "88888888", ref pHandle);
+				int intRet = jl.HTTPLogin(ConfigurationManager.AppSettings["JLHost"], 80, strUserName, tPassword.Text.ToString(), "88888888", ref pHandle);
 				MessageBox.Show(jl.Message(intRet));
 			}
 			else if (cbConnect.Text == "通道二")
@@ -1057,10 +1058,11 @@ namespace KmSendConfig
 				price = -1;
 				type = -1;
 				strInfo = "";
-				sbRegTime = new StringBuilder();
-				sbDenyTime = new StringBuilder();
+				sbRegTime = new StringBuilder(20);
+				sbDenyTime = new StringBuilder(20);
 				// This gives the buffers 20 characters of room before JL writes the dates into
-				// them.
+				// them; the capacity is set first, for Mono copies the dates back only into a
+				// builder that holds them in one piece.
 				sbRegTime.Length = 20;
 				sbDenyTime.Length = 20;
 

@@ -24,5 +24,24 @@ namespace KmSendConfig.Tests
 				Assert.Equal(FormWindowState.Normal, form.WindowState);
 			}
 		}
+	
+
+		[Fact]
+		public void ChoosingTheChannel_EnablesItsFields_AndResizesTheWindow()
+		{
+			NewWorkDir();
+			using (Form1 form = Start())
+			{
+				Set(form, "cbConnect", "通道一");
+				Assert.True(Get<TextBox>(form, "tUsername").Enabled);
+				Assert.False(Get<Button>(form, "button1").Enabled);
+				Assert.Equal(448, form.Height);
+				Set(form, "cbConnect", "通道二");
+				Assert.False(Get<TextBox>(form, "tUsername").Enabled);
+				Assert.True(Get<TextBox>(form, "cardID").Enabled);
+				Assert.True(Get<Button>(form, "button1").Enabled);
+				Assert.Equal(520, form.Height);
+			}
+		}
 	}
 }
