@@ -932,7 +932,7 @@ namespace KmSendConfig
 			//检查是否有短信未发
 			try
 			{
-				// conData is replaced here and left open for the delete below.
+				// conData is replaced here and kept open for the delete below, then closed.
 				conData = new OleDbConnection(connectionString);
 				conData.Open();
 			}
@@ -953,6 +953,7 @@ namespace KmSendConfig
 			catch (Exception err)
 			{
 				MessageBox.Show(err.Message);
+				conData.Close();
 				return;
 			}
 			if (countOfMsg > 0)
@@ -969,10 +970,12 @@ namespace KmSendConfig
 					catch (Exception err)
 					{
 						MessageBox.Show(err.Message);
+						conData.Close();
 						return;
 					}
 				}
 			}
+			conData.Close();
 		}
 		private void btn_Send_Click(object sender, System.EventArgs e)
 		{
@@ -1030,6 +1033,10 @@ namespace KmSendConfig
 			{
 				MessageBox.Show(er.Message);
 				return;
+			}
+			finally
+			{
+				conData.Close();
 			}
 			MessageBox.Show("短信已成功提交到发送队列,请稍等...");
 		}
@@ -1286,9 +1293,8 @@ namespace KmSendConfig
 			if (myController.Status.Equals(ServiceControllerStatus.Running))
 			{ //如果服务正在运行，则停止服务，然后再启动
 				myController.Stop();
-				// This gives the service five seconds to stop before Start is called; a stopped
-				// service is only started.
-				Thread.Sleep(5000);
+				// Start is called once the service has stopped; a stopped service is only started.
+				myController.WaitForStatus(ServiceControllerStatus.Stopped);
 			}
 			myController.Start();
 
@@ -1379,25 +1385,32 @@ namespace KmSendConfig
 			command.Connection = conn;
 			string strSql = "select distinct Msg_ID from Msg_From";
 			bool isNewDataBase = false;
+			bool isConnected = false;
 			//测试连接有效性 
 			try
 			{
 				conn.Open();
+				isConnected = true;
 				command.CommandText = strSql;
 				//测试选择数据表是否存在
 				command.ExecuteNonQuery();
-				// This is set only when Msg_From can be queried. Then the scripts are skipped; any
-				// failure, including a failed connection, runs CreateTable.
+				// This is set only when Msg_From can be queried. Then the scripts are skipped; a
+				// failed query on an open connection runs CreateTable, a failed connection is shown.
 				isNewDataBase = true;
 			}
 			catch
 			{
+				if (!isConnected)
+				{
+					MessageBox.Show("示例数据库连接失败,请确认参数是否正确");
+					return;
+				}
 			}
 			finally
 			{
 				conn.Close();
 			}
-			//连接无效，表示为新数据库，初始化表及存储过程
+			//表不存在，表示为新数据库，初始化表及存储过程
 			if (!isNewDataBase)
 			{
 				CreateTable(conStr);
@@ -1482,6 +1495,7 @@ namespace KmSendConfig
 				curSr = aCurAssembly.GetManifestResourceStream(aCurAssembly.GetName().Name + ".SqlData." + name);
 				sr = new StreamReader(curSr);
 				fileConString = sr.ReadToEnd();
+				sr.Close();
 				return fileConString;
 			}
 			catch (Exception e)

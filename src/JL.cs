@@ -94,10 +94,8 @@ namespace KmSendConfig
 		/// <returns>返回值</returns>
 		public int Logout(IntPtr pHandle)
 		{
-			// The native result is discarded, so Logout always reports 0 whether or not the logout
-			// succeeded.
-			JL_Logout(pHandle);
-			return 0;
+			int nRtn = JL_Logout(pHandle);
+			return nRtn;
 		}
 		/// <summary>
 		/// [双向] 收上行短信,将模块中的上行短信存入本地库中

@@ -154,9 +154,8 @@ namespace KmSendConfig
 		/// <returns>返回值</returns>
 		public int YM_UnRegister(string strSN)
 		{
-			// The native result is discarded, so YM_UnRegister always returns 0.
-			UnRegister(strSN);
-			return 0;
+			int nRtn=UnRegister(strSN);
+			return nRtn;
 		}
 
 		/// <summary>

@@ -41,5 +41,11 @@ namespace System.ServiceProcess
 		{
 			File.AppendAllText(stateFile, ServiceControllerStatus.Running + Environment.NewLine);
 		}
+
+		public void WaitForStatus(ServiceControllerStatus desiredStatus)
+		{
+			while (Status != desiredStatus)
+				Threading.Thread.Sleep(250);
+		}
 	}
 }

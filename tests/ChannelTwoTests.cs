@@ -118,6 +118,7 @@ namespace KmSendConfig.Tests
 			{
 				Assert.Equal(new[] { "您已经退出了短信服务，你将不能发送短信，欢迎使用示例短信软件,谢谢!" }, Click(form, "btn_Exit"));
 				Assert.Equal("帐户余额：0条短信\r\n", AccountInfo(form));
+				Assert.Equal(1, new YM().YM_UnRegister("6SDK-0001"));
 			}
 		}
 	}

@@ -57,6 +57,21 @@ namespace KmSendConfig.Tests
 		}
 
 		[Fact]
+		public void Save_WithNoDatabaseServer_SaysTheConnectionFailed_AndStillRestartsTheService()
+		{
+			NewWorkDir();
+			using (Form1 form = Start())
+			{
+				FillDatabase(form, "通道二");
+				Set(form, "DatabaseServer", "");
+				Assert.Equal(new[] { "示例数据库连接失败,请确认参数是否正确", "示例数据库连接失败,请确认参数是否正确", "配置保存成功，短信服务已重新启动！" },
+					Click(form, "but_Config"));
+			}
+			Assert.Equal("sms", Setting("DatabaseName"));
+			Assert.Equal(new[] { "Running" }, File.ReadAllLines("KMSmgSend.service"));
+		}
+
+		[Fact]
 		public void MissingSettingsFile_LeavesTheFieldsEmpty_AndTheSaveIsRefused()
 		{
 			string dir = NewWorkDir();
