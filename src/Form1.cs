@@ -932,6 +932,7 @@ namespace KmSendConfig
 			//检查是否有短信未发
 			try
 			{
+				Form1_Load(this, EventArgs.Empty);
 				// conData is replaced here and kept open for the delete below, then closed.
 				conData = new OleDbConnection(connectionString);
 				conData.Open();
@@ -997,6 +998,7 @@ namespace KmSendConfig
 
 			try
 			{
+				Form1_Load(sender, e);
 				conData = new OleDbConnection(connectionString);
 				conData.Open();
 			}
@@ -1587,8 +1589,8 @@ namespace KmSendConfig
 
 			if (cbDBtype.Text == "SQL_SERVER")
 			{
-				// The connection string is built once, at load. Later edits to the database fields
-				// do not change it, and for any other type it stays unset.
+				// The connection string is built at load and again before each use, from the
+				// database fields as they are then; for any other type it is left as it was.
 				this.connectionString = "Provider=SQLOLEDB.1;Persist Security Info=False;User ID="
 					+ this.DatabaseUser.Text.ToString() + ";Password=" + this.DatabasePsss.Text.ToString()
 					+ ";Initial Catalog=" + this.DatabaseName.Text.ToString() + ";Data Source=" + this.DatabaseServer.Text.ToString();

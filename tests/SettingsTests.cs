@@ -100,6 +100,20 @@ namespace KmSendConfig.Tests
 		}
 
 		[Fact]
+		public void TestSend_AfterTheDatabaseFieldsAreEdited_UsesTheEditedDatabase()
+		{
+			NewWorkDir();
+			using (Form1 form = Start())
+			{
+				FillDatabase(form, "通道二");
+				Click(form, "but_Config");
+				Set(form, "edt_Tel", "13800000000");
+				Assert.Equal(new[] { "短信已成功提交到发送队列,请稍等..." }, Click(form, "btn_Send"));
+			}
+			Assert.Equal(1L, Sql("select count(1) from Msg_To_Temp"));
+		}
+
+		[Fact]
 		public void TestSend_RefusesABadNumberList()
 		{
 			NewWorkDir();
