@@ -62,7 +62,7 @@ namespace KmSendConfig
 		private System.Windows.Forms.Label label14;
 		private System.Windows.Forms.Label label15;
 		private System.Windows.Forms.Label label16;
-		private System.Windows.Forms.TextBox tnewpass;
+		private System.Windows.Forms.TextBox toldpass;
 		private System.Windows.Forms.NotifyIcon notifyIcon1;
 		private System.Windows.Forms.Label label17;
 		private System.Windows.Forms.Label label18;
@@ -170,7 +170,7 @@ namespace KmSendConfig
 			this.groupBox6 = new System.Windows.Forms.GroupBox();
 			this.label15 = new System.Windows.Forms.Label();
 			this.label14 = new System.Windows.Forms.Label();
-			this.tnewpass = new System.Windows.Forms.TextBox();
+			this.toldpass = new System.Windows.Forms.TextBox();
 			this.label13 = new System.Windows.Forms.Label();
 			this.label16 = new System.Windows.Forms.Label();
 			this.but_Config = new System.Windows.Forms.Button();
@@ -598,7 +598,7 @@ namespace KmSendConfig
 			this.groupBox6.Controls.Add(this.btn_Modify);
 			this.groupBox6.Controls.Add(this.edt_Pass1);
 			this.groupBox6.Controls.Add(this.edt_Pass);
-			this.groupBox6.Controls.Add(this.tnewpass);
+			this.groupBox6.Controls.Add(this.toldpass);
 			this.groupBox6.Controls.Add(this.label13);
 			this.groupBox6.Location = new System.Drawing.Point(442, 48);
 			this.groupBox6.Name = "groupBox6";
@@ -628,16 +628,16 @@ namespace KmSendConfig
 			this.label14.Text = "新密码:";
 			this.label14.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
-			// tnewpass
+			// toldpass
 			// 
-			this.tnewpass.Location = new System.Drawing.Point(106, 32);
-			this.tnewpass.MaxLength = 8;
-			this.tnewpass.Name = "tnewpass";
-			this.tnewpass.PasswordChar = '*';
-			this.tnewpass.Size = new System.Drawing.Size(96, 21);
-			this.tnewpass.TabIndex = 33;
-			this.tnewpass.Text = "";
-			this.tnewpass.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+			this.toldpass.Location = new System.Drawing.Point(106, 32);
+			this.toldpass.MaxLength = 8;
+			this.toldpass.Name = "toldpass";
+			this.toldpass.PasswordChar = '*';
+			this.toldpass.Size = new System.Drawing.Size(96, 21);
+			this.toldpass.TabIndex = 33;
+			this.toldpass.Text = "";
+			this.toldpass.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
 			// 
 			// label13
 			// 
@@ -1144,9 +1144,8 @@ namespace KmSendConfig
 				MessageBox.Show("短信服务器没有登录正常，不能进行这个操作");
 				return;
 			}
-			// tnewpass is the field labelled original password; it must match the login password
-			// before anything is sent.
-			if (tnewpass.Text.ToString() != tPassword.Text.ToString())
+			// The original password must match the login password before anything is sent.
+			if (toldpass.Text.ToString() != tPassword.Text.ToString())
 			{
 				MessageBox.Show("原始密码输入不正确，请重新输入");
 				return;
@@ -1178,7 +1177,7 @@ namespace KmSendConfig
 			else if (cbConnect.Text == "通道二")
 			{
 				YM ym = new YM();
-				int rel = ym.YM_RegistryPwdUpd(TjlId.Text.ToString(), tnewpass.Text.ToString(), edt_Pass.Text.ToString());
+				int rel = ym.YM_RegistryPwdUpd(TjlId.Text.ToString(), toldpass.Text.ToString(), edt_Pass.Text.ToString());
 				if (rel == 1)
 				{
 					MessageBox.Show("密码修改成功，请您记作这个新密码");

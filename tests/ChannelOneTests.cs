@@ -69,9 +69,9 @@ namespace KmSendConfig.Tests
 			using (Form1 form = StartLoggedIn())
 			{
 				FillDatabase(form, "通道一");
-				Set(form, "tnewpass", "wrong");
+				Set(form, "toldpass", "wrong");
 				Assert.Equal(new[] { "原始密码输入不正确，请重新输入" }, Click(form, "btn_Modify"));
-				Set(form, "tnewpass", "secret");
+				Set(form, "toldpass", "secret");
 				Assert.Equal(new[] { "密码不能为空，请重新输入，谢谢!" }, Click(form, "btn_Modify"));
 				Set(form, "edt_Pass", "newpw");
 				Set(form, "edt_Pass1", "other");

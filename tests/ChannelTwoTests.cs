@@ -85,7 +85,7 @@ namespace KmSendConfig.Tests
 		{
 			using (Form1 form = StartLoggedIn())
 			{
-				Set(form, "tnewpass", "secret");
+				Set(form, "toldpass", "secret");
 				Set(form, "edt_Pass", "newpw");
 				Set(form, "edt_Pass1", "newpw");
 				string[] messages = Click(form, "btn_Modify").ToArray();
@@ -102,7 +102,7 @@ namespace KmSendConfig.Tests
 		{
 			using (Form1 form = StartChannelTwo("6SDK-0001", "stale"))
 			{
-				Set(form, "tnewpass", "stale");
+				Set(form, "toldpass", "stale");
 				Set(form, "edt_Pass", "newpw");
 				Set(form, "edt_Pass1", "newpw");
 				Assert.Empty(Click(form, "btn_Modify"));
