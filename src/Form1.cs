@@ -79,7 +79,7 @@ namespace KmSendConfig
 		private System.Windows.Forms.GroupBox groupBox7;
 		private System.Windows.Forms.Label label25;
 		private System.Windows.Forms.Label label26;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button btn_ChargeUp;
 		private System.Windows.Forms.TextBox cardID;
 		private System.Windows.Forms.TextBox cardPsw;
 		private string strEntname;
@@ -186,7 +186,7 @@ namespace KmSendConfig
 			this.label26 = new System.Windows.Forms.Label();
 			this.cardID = new System.Windows.Forms.TextBox();
 			this.label25 = new System.Windows.Forms.Label();
-			this.button1 = new System.Windows.Forms.Button();
+			this.btn_ChargeUp = new System.Windows.Forms.Button();
 			this.groupBox2.SuspendLayout();
 			this.groupBox3.SuspendLayout();
 			this.groupBox1.SuspendLayout();
@@ -744,7 +744,7 @@ namespace KmSendConfig
 			this.groupBox7.Controls.Add(this.label26);
 			this.groupBox7.Controls.Add(this.cardID);
 			this.groupBox7.Controls.Add(this.label25);
-			this.groupBox7.Controls.Add(this.button1);
+			this.groupBox7.Controls.Add(this.btn_ChargeUp);
 			this.groupBox7.Location = new System.Drawing.Point(8, 424);
 			this.groupBox7.Name = "groupBox7";
 			this.groupBox7.Size = new System.Drawing.Size(648, 64);
@@ -788,14 +788,14 @@ namespace KmSendConfig
 			this.label25.Text = "充 值 号:";
 			this.label25.TextAlign = System.Drawing.ContentAlignment.BottomRight;
 			// 
-			// button1
+			// btn_ChargeUp
 			// 
-			this.button1.Location = new System.Drawing.Point(544, 24);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(72, 23);
-			this.button1.TabIndex = 15;
-			this.button1.Text = "充 值";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.btn_ChargeUp.Location = new System.Drawing.Point(544, 24);
+			this.btn_ChargeUp.Name = "btn_ChargeUp";
+			this.btn_ChargeUp.Size = new System.Drawing.Size(72, 23);
+			this.btn_ChargeUp.TabIndex = 15;
+			this.btn_ChargeUp.Text = "充 值";
+			this.btn_ChargeUp.Click += new System.EventHandler(this.btn_ChargeUp_Click);
 			// 
 			// Form1
 			// 
@@ -1552,7 +1552,7 @@ namespace KmSendConfig
 				tUsername.Enabled = true;
 				cardID.Enabled = false;
 				cardPsw.Enabled = false;
-				button1.Enabled = false;
+				btn_ChargeUp.Enabled = false;
 				// At 448 the form is cut off above the recharge group at y=424. 520 shows it, and
 				// only channel two enables it.
 				this.Height = 448;
@@ -1562,7 +1562,7 @@ namespace KmSendConfig
 				tUsername.Enabled = false;
 				cardID.Enabled = true;
 				cardPsw.Enabled = true;
-				button1.Enabled = true;
+				btn_ChargeUp.Enabled = true;
 				this.Height = 520;
 			}
 		}
@@ -1574,7 +1574,7 @@ namespace KmSendConfig
 				tUsername.Enabled = true;
 				cardID.Enabled = false;
 				cardPsw.Enabled = false;
-				button1.Enabled = false;
+				btn_ChargeUp.Enabled = false;
 				this.Height = 448;
 			}
 			else if (cbConnect.Text == "通道二")
@@ -1582,7 +1582,7 @@ namespace KmSendConfig
 				tUsername.Enabled = false;
 				cardID.Enabled = true;
 				cardPsw.Enabled = true;
-				button1.Enabled = true;
+				btn_ChargeUp.Enabled = true;
 				this.Height = 520;
 			}
 
@@ -1608,7 +1608,7 @@ namespace KmSendConfig
 
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btn_ChargeUp_Click(object sender, System.EventArgs e)
 		{
 			//充值
 			if (cbConnect.Text == "通道二")

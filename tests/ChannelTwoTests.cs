@@ -73,9 +73,9 @@ namespace KmSendConfig.Tests
 			{
 				Set(form, "cardID", "9001");
 				Set(form, "cardPsw", "cardpw");
-				Assert.Equal(new[] { "充值成功！" }, Click(form, "button1"));
+				Assert.Equal(new[] { "充值成功！" }, Click(form, "btn_ChargeUp"));
 				Assert.Equal("帐户余额：325条短信\r\n", AccountInfo(form));
-				Assert.Empty(Click(form, "button1"));
+				Assert.Empty(Click(form, "btn_ChargeUp"));
 				Assert.Equal("帐户余额：325条短信\r\n", AccountInfo(form));
 			}
 		}

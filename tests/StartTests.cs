@@ -34,12 +34,12 @@ namespace KmSendConfig.Tests
 			{
 				Set(form, "cbConnect", "通道一");
 				Assert.True(Get<TextBox>(form, "tUsername").Enabled);
-				Assert.False(Get<Button>(form, "button1").Enabled);
+				Assert.False(Get<Button>(form, "btn_ChargeUp").Enabled);
 				Assert.Equal(448, form.Height);
 				Set(form, "cbConnect", "通道二");
 				Assert.False(Get<TextBox>(form, "tUsername").Enabled);
 				Assert.True(Get<TextBox>(form, "cardID").Enabled);
-				Assert.True(Get<Button>(form, "button1").Enabled);
+				Assert.True(Get<Button>(form, "btn_ChargeUp").Enabled);
 				Assert.Equal(520, form.Height);
 			}
 		}
