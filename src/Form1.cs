@@ -845,7 +845,7 @@ namespace KmSendConfig
 			this.Text = "示例短信服务管理";
 			this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.Form1_Closing);
-			this.SizeChanged += new System.EventHandler(this.SizeChanged_From1);
+			this.SizeChanged += new System.EventHandler(this.Form1_SizeChanged);
 			this.Load += new System.EventHandler(this.Form1_Load);
 			this.groupBox2.ResumeLayout(false);
 			this.groupBox3.ResumeLayout(false);
@@ -1287,7 +1287,7 @@ namespace KmSendConfig
 			// that it starts with the new settings.
 			doc.Save(configFile.FullName);
 			//初始化业务数据库
-			MdifyDataBase(DatabaseServer.Text.ToString(), DatabaseName.Text.ToString(), DatabaseUser.Text.ToString(), DatabasePsss.Text.ToString());
+			ModifyDataBase(DatabaseServer.Text.ToString(), DatabaseName.Text.ToString(), DatabaseUser.Text.ToString(), DatabasePsss.Text.ToString());
 			//重启服务
 			string serviceName = "KMSmgSend"; //服务名称
 			ServiceController myController = new ServiceController(serviceName);
@@ -1362,7 +1362,7 @@ namespace KmSendConfig
 		/// <param name="dbName">新数据库名称</param>
 		/// <param name="user">登录用户</param>
 		/// <param name="passWord">登录密码</param>
-		private void MdifyDataBase(string dbServer, string dbName, string user, string passWord)
+		private void ModifyDataBase(string dbServer, string dbName, string user, string passWord)
 		{
 			//根据传入参数创建连接字符串
 			string conStr = string.Empty;
@@ -1521,7 +1521,7 @@ namespace KmSendConfig
 		
 		}
 
-		private void SizeChanged_From1(object sender, System.EventArgs e)
+		private void Form1_SizeChanged(object sender, System.EventArgs e)
 		{
 			// Minimizing hides the window, leaving only the tray icon. The form also starts
 			// minimized and out of the taskbar, and clicking the icon restores it.
