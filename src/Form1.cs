@@ -1491,7 +1491,7 @@ namespace KmSendConfig
 			{
 				aCurAssembly = System.Reflection.Assembly.GetExecutingAssembly();
 				// The resource name is the assembly name plus ".SqlData." plus the file, e.g.
-				// "<assembly>.SqlData.Sql3.dat". A missing resource makes the reader throw, and
+				// "<assembly>.SqlData.Sql1.dat". A missing resource makes the reader throw, and
 				// the file name is added to the message.
 				curSr = aCurAssembly.GetManifestResourceStream(aCurAssembly.GetName().Name + ".SqlData." + name);
 				sr = new StreamReader(curSr);
